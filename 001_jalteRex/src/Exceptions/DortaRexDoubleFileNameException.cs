@@ -37,7 +37,7 @@ namespace jalteRex.Exceptions
 
         public override MessageType MessageType
         {
-            get { return MessageType.Info; }
+            get { return MessageType.Information; }
         }
     }
 }

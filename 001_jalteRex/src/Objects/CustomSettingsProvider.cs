@@ -44,10 +44,7 @@ namespace jalteRex.Objects
         /// <returns></returns>
         private string GetDirPath()
         {
-            var directoryName = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase);
-            // Strips the leading "file:\" that GetDirectoryName leaves from a CodeBase URI, e.g.
-            // "file:\C:\addin" becomes "C:\addin". Spaces stay URL-encoded as "%20".
-            return directoryName.Remove(0, 6);
+            return System.IO.Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath);
         }
 
         private string GetConfigFilePath()

@@ -66,11 +66,11 @@ namespace jalteRex.Objects
         {
             add
             {
-                new ComAwareEventInfo(typeof(OutlookItemEvents), "Send").AddEventHandler(_baseItem, value);
+                ((OutlookItemEvents)_baseItem).Send += value;
             }
             remove
             {
-                new ComAwareEventInfo(typeof(OutlookItemEvents), "Send").RemoveEventHandler(_baseItem, value);
+                ((OutlookItemEvents)_baseItem).Send -= value;
             }
         }
 
@@ -78,11 +78,11 @@ namespace jalteRex.Objects
         {
             add
             {
-                new ComAwareEventInfo(typeof(OutlookItemEvents), "Close").AddEventHandler(_baseItem, value);
+                ((OutlookItemEvents)_baseItem).Close += value;
             }
             remove
             {
-                new ComAwareEventInfo(typeof(OutlookItemEvents), "Close").RemoveEventHandler(_baseItem, value);
+                ((OutlookItemEvents)_baseItem).Close -= value;
             }
         }
 

@@ -8,7 +8,7 @@ namespace jalteRex.Objects
     /// Proxy settings kept in the mailbox through StorageUtils, each under its own key with an
     /// Outlook user property type. Each getter passes the matching default constant below.
     /// </summary>
-    class ProxySettingStorage : Proxy.IProxyCredentials
+    class ProxySettingStorage : BranoLix.Proxy.IProxyCredentials
     {
         static ProxySettingStorage _instance;
         private const string FIRST_USE = "proxyFirstUse";

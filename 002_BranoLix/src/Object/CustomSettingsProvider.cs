@@ -33,10 +33,7 @@ namespace BranoLix.Object
         private string GetDirPath()
         {
             var sPath = System.IO.Path.GetDirectoryName(
-                Assembly.GetExecutingAssembly().CodeBase);
-            // CodeBase is a URI string, so the directory name still starts with its scheme prefix;
-            // removing the first six characters strips it to leave a plain local path.
-            sPath = sPath.Remove(0, 6);
+                new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath);
             return sPath;
         }
 
@@ -74,19 +71,20 @@ namespace BranoLix.Object
         {
             try
             {
-                // The file is read strictly in order, so the root must be named after the assembly
-                // and the user-scoped elements must appear in the same order as the properties
-                // collection.
+                // The root must be named after the assembly; each element is matched to its
+                // property by name.
                 xmlReader.ReadStartElement(ApplicationName);
-                foreach (SettingsPropertyValue value in values)
+                while (xmlReader.MoveToContent() == XmlNodeType.Element)
                 {
-                    if (IsUserScoped(value.Property))
+                    var value = values[xmlReader.LocalName];
+                    if (value != null && IsUserScoped(value.Property))
                     {
                         // Only user-scoped values are read, matching writeValues.
                         // Application-scoped properties keep their defaults even though the file
                         // created on first run also lists them.
                         readSingleValue(xmlReader, value);
                     }
+                    else xmlReader.Skip();
                 }
 
                 xmlReader.ReadEndElement();

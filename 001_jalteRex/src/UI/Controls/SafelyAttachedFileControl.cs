@@ -125,10 +125,8 @@ namespace jalteRex.UI.Controls
             Status = UploadStatus.Uploaded;
             UploadedDocument = uploadedDocument;
             _menuStrip.DELETE_ITEM.Enabled = true;
-            _fileUploadStateIcon.Image = FileResources.IconUploaded;
-            // The icon is set before the abort, so a frame written by the thread just before it
-            // stops can still replace it.
             _animateUploadingIconThread.Abort();
+            _fileUploadStateIcon.Image = FileResources.IconUploaded;
 
             // logging
             ClassLogger.Info(LogMessages.SafelyAttachedFileUploaded, Id);

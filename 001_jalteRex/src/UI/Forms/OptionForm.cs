@@ -1,3 +1,4 @@
+using BranoLix.UI.Forms;
 using jalteRex.Resources;
 using jalteRex.UI.Controls;
 using Objects = jalteRex.Objects;

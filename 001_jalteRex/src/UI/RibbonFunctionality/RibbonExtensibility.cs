@@ -28,6 +28,7 @@ public partial class RibbonExtensibility : IRibbonExtensibility
     private static readonly Logger ClassLogger = LogManager.GetCurrentClassLogger();
 
     private readonly BackstageRibbonFunctionality _backstageRibbonFunctionality;
+    private readonly ThisAddIn _parentAddIn;
 
     /// <summary>
     /// The add-in reference is kept for the attach and feedback actions, which need it.

@@ -75,7 +75,7 @@ namespace jalteRex.UI.RibbonFunctionality
         /// The task pane is created lazily on first access; _taskPaneFacade stays null until files
         /// are first attached, which TaskPaneIsInUse relies on.
         /// </summary>
-        private CustomTaskPaneFacade TaskPaneFacade => _taskPaneFacade ?? (_taskPaneFacade = new CustomTaskPaneFacade(this, _cmisSession));
+        private CustomTaskPaneFacade TaskPaneFacade => _taskPaneFacade ?? (_taskPaneFacade = new CustomTaskPaneFacade(this, _cmisSession) { TaskPaneClosed = TaskPaneFacade_TaskPaneClosed });
 
         /// <summary>
         /// Reads the backing field directly, so this must only be used after the task pane has been
@@ -359,8 +359,8 @@ namespace jalteRex.UI.RibbonFunctionality
 
         private static void RemoveFilesTooBig(List<string> chosenFiles)
         {
-            // Each single file may be at most 10 MB.
-            var invalidFiles = chosenFiles.Where(chosenFile => !FileUtils.IsFileSizeValid(chosenFile, FileUtils.ToBytes(FileUnit.MB, 10L))).ToList();
+            // Each single file may be at most 10 GB.
+            var invalidFiles = chosenFiles.Where(chosenFile => !FileUtils.IsFileSizeValid(chosenFile, FileUtils.ToBytes(FileUnit.GB, DortaRexAgreements.MAX_GB_SIZE_TO_SEND))).ToList();
 
             foreach (var invalidFile in invalidFiles) chosenFiles.Remove(invalidFile);
 
@@ -428,9 +428,9 @@ namespace jalteRex.UI.RibbonFunctionality
 
             allFiles.AddRange(chosenfiles);
 
-            // Counts files already attached plus the new ones against 20 MB, for example three
-            // attached 6 MB files and a new 3 MB file make 21 MB and reject the whole selection.
-            if (FileUtils.IsMaximumSizeOfFilesReached(allFiles, FileUtils.ToBytes(FileUnit.MB, 20L)))
+            // Counts files already attached plus the new ones against 20 GB, for example three
+            // attached 6 GB files and a new 3 GB file make 21 GB and reject the whole selection.
+            if (FileUtils.IsMaximumSizeOfFilesReached(allFiles, FileUtils.ToBytes(FileUnit.GB, DortaRexAgreements.MAX_GB_SIZE_TO_SEND_TOTAL)))
                 throw new DortaRexFilesTotalTooBigException();
         }
         #endregion

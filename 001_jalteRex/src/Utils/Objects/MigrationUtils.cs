@@ -1,7 +1,7 @@
 using System;
 using NLog;
 using jalteRex.Objects;
-using jalteRex.Proxy;
+using BranoLix.Proxy;
 using dsDotNetUtils.Utils.General;
 
 namespace jalteRex.Utils.Objects

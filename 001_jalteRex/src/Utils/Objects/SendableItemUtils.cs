@@ -36,7 +36,7 @@ namespace jalteRex.Utils.Objects
 
         public static void ReleaseComObjects(params object[] objectsToRelease)
         {
-            var objects = objectsToRelease.Where(objectToRelease => objectToRelease != null).ToList();
+            var objects = objectsToRelease.Where(objectToRelease => objectToRelease != null && Marshal.IsComObject(objectToRelease)).ToList();
 
             foreach (var objectToRelease in objects)
                 Marshal.ReleaseComObject(objectToRelease);

@@ -47,7 +47,7 @@ namespace jalteRex.Utils.Objects
             }
         }
 
-        public static object GetProperty(string name, OlUserPropertyType type, object defaultValue)
+        public static dynamic GetProperty(string name, OlUserPropertyType type, object defaultValue)
         {
             StorageItem storageItem = GetStorageItem();
             UserProperty userProperty = storageItem.UserProperties[name];

@@ -10,7 +10,7 @@ using jalteRex.UI.Controls;
 using jalteRex.DotCMIS;
 using jalteRex.Utils.Objects;
 using jalteRex.AutoUpdater;
-using jalteRex.Proxy;
+using BranoLix.Proxy;
 using jalteRex.RestInterface;
 using jalteRex.Resources;
 

@@ -203,7 +203,7 @@ namespace BranoLix.UI.Forms
 					// save proxy settings in app.config
 					SetProxyAppConfigSettings();
 
-					ExceptionService.MessageBoxService.Show(MessageType.INFORMATION, UILabels.ProxyRestart);
+					ExceptionService.MessageBoxService.Show(MessageType.Information, UILabels.ProxyRestart);
 					// DialogResult must be OK before Close, because FormClosing restores the
 					// original values on any Cancel result.
 					DialogResult = DialogResult.OK;

@@ -1,6 +1,6 @@
 using System.Text.RegularExpressions;
 
-namespace jalteRex.Proxy
+namespace BranoLix.Proxy
 {
     public static class ProxyUtils
     {

@@ -1,0 +1,9 @@
+namespace jalteRex.Constants
+{
+    public enum UploadStatus
+    {
+        Outstanding,
+        Uploading,
+        Uploaded
+    }
+}

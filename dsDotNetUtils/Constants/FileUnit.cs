@@ -1,0 +1,10 @@
+namespace dsDotNetUtils.Constants
+{
+    public enum FileUnit
+    {
+        B,
+        KB,
+        MB,
+        GB
+    }
+}

@@ -1,0 +1,10 @@
+namespace dsDotNetUtils.Constants.Messages
+{
+    public enum MessageType
+    {
+        Information,
+        Warning,
+        Error,
+        YesNo
+    }
+}
