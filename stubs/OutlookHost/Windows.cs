@@ -63,12 +63,16 @@ namespace OutlookHost
             object result = null;
             Guard(() =>
             {
+                BeforeCallback();
                 var method = Ribbon.GetType().GetMethod(callback) ?? throw new MissingMethodException(Ribbon.GetType().Name, callback);
                 var control = new RibbonControl { Id = (string)element.Attribute("id"), Tag = (string)element.Attribute("tag"), Context = _context };
                 result = method.Invoke(Ribbon, new object[] { control });
             });
             return result;
         }
+
+        /// <summary>Called before each callback; an inspector window makes itself the active one, as its ribbon is clicked.</summary>
+        protected virtual void BeforeCallback() { }
 
         /// <summary>An attribute's value, from its get... callback when the element names one.</summary>
         protected object Get(XElement element, string attribute)
@@ -230,9 +234,9 @@ namespace OutlookHost
             fields.Controls.Add(actions);
             fields.SetColumnSpan(actions, 2);
             if (mail != null) AddField(fields, "To", _to, mail.To, v => mail.To = v);
+            AddField(fields, "Subject", _subject, _item.Subject, v => { _item.Subject = v; Text = kind + v; });
             if (mail != null) AddField(fields, "Attached", _attached, "", v => { });
             ShowItemChanges();
-            AddField(fields, "Subject", _subject, _item.Subject, v => { _item.Subject = v; Text = kind + v; });
             _body.TextChanged += (s, e) => _item.ShownBody = _body.Text;
 
             Controls.Add(_body);
@@ -266,6 +270,8 @@ namespace OutlookHost
             _item.Application.Activate(_inspector);
             ShowItemChanges();
         }
+
+        protected override void BeforeCallback() => _item.Application.Activate(_inspector);
 
         /// <summary>Shows what the add-in may have changed meanwhile: body and attachments.</summary>
         private void ShowItemChanges()
