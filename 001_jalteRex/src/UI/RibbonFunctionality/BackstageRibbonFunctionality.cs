@@ -44,7 +44,7 @@ namespace jalteRex.UI.RibbonFunctionality
         public static void OpenLog()
         {
             // Opens the log in Notepad; this fails if the log file doesn't exist yet.
-            Process.Start(OPEN_LOG_PROGRAM, LogPath);
+            Process.Start(OPEN_LOG_PROGRAM, "\"" + LogPath + "\"");
         }
 
         public static void CreateFeedbackMail(ThisAddIn parentAddIn)
