@@ -323,10 +323,11 @@ namespace OutlookHost
                     var title = new Panel { Dock = DockStyle.Top, Height = 24 };
                     title.Controls.Add(new Label { Text = pane.Title, Dock = DockStyle.Fill, TextAlign = ContentAlignment.MiddleLeft });
                     title.Controls.Add(closeBox);
+                    // Added first: docking the control makes it resize the pane, which lays the panes out again.
+                    _panes.Controls.Add(frame);
                     pane.Control.Dock = DockStyle.Fill;
                     frame.Controls.Add(pane.Control);
                     frame.Controls.Add(title);
-                    _panes.Controls.Add(frame);
                 }
                 frame.Height = pane.Height + 26;
                 pane.Width = _panes.ClientSize.Width;

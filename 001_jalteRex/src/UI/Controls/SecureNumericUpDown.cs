@@ -26,15 +26,28 @@ namespace jalteRex.UI.Controls
 
         protected override void ValidateEditText()
         {
-            if (decimal.TryParse(Text, out var enteredValue) && (enteredValue < Minimum || enteredValue > Maximum))
-            {
-                DortaRexExceptionService.MessageBoxService.Show(MessageType.Warning, enteredValue < Minimum ? ToSmallMessage : ToBigMessage);
-                UserEdit = false;
+            if (RefuseOutOfRange())
                 UpdateEditText();
-                return;
-            }
+            else
+                base.ValidateEditText();
+        }
 
-            base.ValidateEditText();
+        /// <summary>
+        /// Mono takes the typed text in here when the control loses the focus.
+        /// </summary>
+        protected override void UpdateEditText()
+        {
+            RefuseOutOfRange();
+            base.UpdateEditText();
+        }
+
+        private bool RefuseOutOfRange()
+        {
+            if (!UserEdit || !decimal.TryParse(Text, out var enteredValue) || (enteredValue >= Minimum && enteredValue <= Maximum)) return false;
+
+            UserEdit = false;
+            DortaRexExceptionService.MessageBoxService.Show(MessageType.Warning, enteredValue < Minimum ? ToSmallMessage : ToBigMessage);
+            return true;
         }
     }
 }

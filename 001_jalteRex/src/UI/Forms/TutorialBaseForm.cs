@@ -130,8 +130,8 @@ namespace jalteRex.UI.Forms
 			var emptyPage = CurrentPage is null;
 			if (emptyPage)
 			{
-				Dispose();
 				Close();
+				Dispose();
 			}
 			return emptyPage;
 		}
