@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Windows.Forms;
 using dsDotNetUtils.Constants.Messages;
@@ -164,25 +165,13 @@ namespace Tests
         /// Clicks "attach file safely" in the item's window and picks the files in the file dialog
         /// that opens; returns whether a file dialog opened.
         /// </summary>
-        public bool Attach(Outlook.OutlookItem item, params string[] files)
-        {
-            var dialogOpened = false;
-            var timer = new System.Windows.Forms.Timer { Interval = 100 };
-            timer.Tick += (sender, e) =>
+        public bool Attach(Outlook.OutlookItem item, params string[] files) =>
+            Ui.WhenShown("DialogForm", dialog =>
             {
-                var dialog = System.Windows.Forms.Application.OpenForms.Cast<Form>().FirstOrDefault(form => form.GetType().FullName.Contains("DialogForm"));
-                if (dialog == null) return;
-                timer.Stop();
-                dialogOpened = true;
-                Controls(dialog).OfType<ComboBox>().First(combo => combo.GetType() == typeof(ComboBox) && combo.DropDownStyle == ComboBoxStyle.DropDown)
-                                .Text = string.Join(" ", files.Select(file => "\"" + file + "\""));
-                Controls(dialog).OfType<Button>().First(button => button.Text == "Open").PerformClick();
-            };
-            timer.Start();
-            Ribbon.ButtonAttach_Click(new RibbonControl("ButtonAttach", item.GetInspector));
-            timer.Stop();
-            return dialogOpened;
-        }
+                Ui.All(dialog).OfType<ComboBox>().First(combo => combo.GetType() == typeof(ComboBox) && combo.DropDownStyle == ComboBoxStyle.DropDown)
+                              .Text = string.Join(" ", files.Select(file => "\"" + file + "\""));
+                Ui.All(dialog).OfType<Button>().First(button => button.Text == "Open").PerformClick();
+            }, () => Ribbon.ButtonAttach_Click(new RibbonControl("ButtonAttach", item.GetInspector)));
 
         public jalteRex.UI.Controls.DortaRexAttachmentControl Pane(Outlook.OutlookItem item) =>
             (jalteRex.UI.Controls.DortaRexAttachmentControl)AddIn.CustomTaskPanes.First(pane => pane.Window == item.GetInspector).Control;
@@ -197,8 +186,41 @@ namespace Tests
             Thread.Sleep(200);
         }
 
-        private static IEnumerable<Control> Controls(Control parent) =>
-            parent.Controls.Cast<Control>().SelectMany(child => new[] { child }.Concat(Controls(child)));
+    }
+
+    public static class Ui
+    {
+        /// <summary>
+        /// Runs open, which shows a modal form; when a form whose type name contains formType is shown,
+        /// act drives it (a form still open a moment later is closed). Returns whether one was shown.
+        /// </summary>
+        public static bool WhenShown(string formType, Action<Form> act, Action open)
+        {
+            Form shown = null;
+            ExceptionDispatchInfo failure = null;
+            var timer = new System.Windows.Forms.Timer { Interval = 100 };
+            timer.Tick += (sender, e) =>
+            {
+                if (shown != null)
+                {
+                    shown.Close();
+                    return;
+                }
+                shown = Application.OpenForms.Cast<Form>().FirstOrDefault(form => form.Visible && form.GetType().FullName.Contains(formType));
+                try { if (shown != null) act(shown); }
+                catch (Exception ex) { failure = ExceptionDispatchInfo.Capture(ex); }
+            };
+            timer.Start();
+            try { open(); }
+            finally { timer.Dispose(); }
+            failure?.Throw();
+            return shown != null;
+        }
+
+        public static IEnumerable<Control> All(Control parent) =>
+            parent.Controls.Cast<Control>().SelectMany(child => new[] { child }.Concat(All(child)));
+
+        public static T Find<T>(this Control parent, string name) where T : Control => All(parent).OfType<T>().Single(control => control.Name == name);
     }
 
     public static class Files
