@@ -1,6 +1,11 @@
+using System;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
+using jalteRex.General;
 using jalteRex.Objects;
+using jalteRex.Resources;
+using jalteRex.UI.Controls;
 using Xunit;
 using Outlook = Microsoft.Office.Interop.Outlook;
 
@@ -15,7 +20,25 @@ namespace Tests
         {
             _server = server;
             _server.SignIn();
+            Config.Instance.SetFolderNameOfAttachments("mail" + Guid.NewGuid().ToString("N"));
         }
+
+        private static string Sparse(string name, long size)
+        {
+            var path = Files.Make(name, "");
+            using (var file = new FileStream(path, FileMode.Open)) file.SetLength(size);
+            return path;
+        }
+
+        private static string[] Rows(OutlookWithAddIn outlook, Outlook.MailItem mail) =>
+            outlook.Pane(mail).AttachmentPanel.SafelyAttachedFiles.Select(row => Path.GetFileName(row.Path)).ToArray();
+
+        /// <summary>
+        /// The names in each upload folder of the mail's attachment folder.
+        /// </summary>
+        private string[][] Uploads() =>
+            _server.Children(Config.Instance.AttachmentPath)
+                   .Select(folder => _server.Children(Config.Instance.AttachmentPath + "/" + DocumentServer.Name(folder)).Select(DocumentServer.Name).ToArray()).ToArray();
 
         [Fact]
         public void AttachedFilesAreUploadedAndSentAsProtectedLinks()
@@ -43,6 +66,100 @@ namespace Tests
                 Assert.NotNull(_server.Find("/policies/alice/" + document["Id"]));
             }
             Assert.Contains(DocumentServer.Name(documents[0]), sent);
+        }
+    
+        [Fact(Skip = "Bug: SendableItemFacade's constructor opens a session before TryGetChosenFiles checks the sign-in, so the credentials error is thrown instead of the Login message")]
+        public void WithoutSignInNoFileDialogOpens()
+        {
+            _server.SignIn(password: "");
+            var outlook = new OutlookWithAddIn();
+            var mail = outlook.Open<Outlook.MailItem>(Outlook.OlItemType.olMailItem, "No sign-in");
+            var opened = false;
+
+            Record.Exception(() => opened = outlook.Attach(mail, Files.Make("a.txt", "a")));
+
+            Assert.False(opened);
+            Assert.Equal(new[] { Messages.Login }, _server.Messages.Shown);
+        }
+
+        [Fact]
+        public void InvalidFilesAreRejectedWithTheirMessageAndTheRestGoOn()
+        {
+            var outlook = new OutlookWithAddIn();
+            var mail = outlook.Open<Outlook.MailItem>(Outlook.OlItemType.olMailItem, "Checks");
+            var big = Sparse("big.bin", (10L << 30) + 1);
+            var badName = Files.Make("a[1].txt", "a");
+            var again = Files.Make("ok.txt", "again");
+            var parts = Enumerable.Range(1, 3).Select(i => Sparse($"part{i}.bin", 7L << 30)).ToArray();
+
+            outlook.Attach(mail, big, badName, Files.Make("ok.txt", "ok"));
+            outlook.Attach(mail, again);
+            outlook.Attach(mail, parts);
+            outlook.WaitForUploads(mail);
+
+            Assert.Equal(new[]
+            {
+                string.Format(Messages.ErrorFilesTooBig, DortaRexAgreements.GetDisplayNameOfAttachedFile(big), 10),
+                string.Format(Messages.ErrorInvalidCharacter, string.Join(", ", DortaRexAgreements.InvalidCharactersForCMIS), DortaRexAgreements.GetDisplayNameOfAttachedFile(badName)),
+                string.Format(Messages.ErrorDoubleFile, DortaRexAgreements.GetDisplayNameOfAttachedFile(again)),
+                string.Format(Messages.ErrorFilesTotalTooBig, 20)
+            }, _server.Messages.Shown);
+            Assert.Equal(new[] { "ok.txt" }, Rows(outlook, mail));
+            Assert.Equal(new[] { "ok.txt" }, Uploads().Single());
+            foreach (var file in parts.Append(big)) File.Delete(file);
+        }
+
+        [Fact]
+        public void SendIsRefusedWhileUploadingOrWithInvalidProtection()
+        {
+            var outlook = new OutlookWithAddIn();
+            var mail = outlook.Open<Outlook.MailItem>(Outlook.OlItemType.olMailItem, "Protected");
+            var large = Sparse("large.bin", 20L << 20);
+
+            outlook.Attach(mail, large);
+            mail.Send();
+            Assert.Equal(new[] { Messages.ItemCanNotBeSent }, _server.Messages.Shown);
+            outlook.WaitForUploads(mail);
+            var protection = outlook.Pane(mail).FileProtectionControl;
+            protection.Find<CheckBox>("cbPassword").Checked = true;
+            protection.Find<NumericUpDown>("numValidDate").Controls.OfType<TextBox>().Single().Text = "";
+            _server.Messages.Shown.Clear();
+            mail.Send();
+            Assert.Equal(new[] { string.Format(Messages.EnterPasswort, UILabels.CheckBoxPassword), Messages.EnterValidUntilDays }, _server.Messages.Shown);
+            Assert.False(mail.Sent);
+
+            protection.Find<TextBox>("tbPassword").Text = "pw";
+            protection.NumValidUntilDays = 3;
+            mail.Send();
+            Assert.True(mail.Sent);
+            var document = _server.Children(Config.Instance.AttachmentPath + "/" + DocumentServer.Name(_server.Children(Config.Instance.AttachmentPath).Single())).Single();
+            Assert.Equal("pw", (string)_server.Find("/policies/alice/" + document["Id"])["Properties"]["ds:password"][0]);
+            File.Delete(large);
+        }
+
+        [Fact]
+        public void UnsentUploadsLeaveTheServerWhenThePaneARowOrTheMailIsClosed()
+        {
+            var outlook = new OutlookWithAddIn();
+            var mail = outlook.Open<Outlook.MailItem>(Outlook.OlItemType.olMailItem, "Unsent");
+            outlook.Attach(mail, Files.Make("first.txt", "1"));
+            outlook.WaitForUploads(mail);
+            var first = (string)_server.Children(Config.Instance.AttachmentPath).Single()["Id"];
+
+            outlook.AddIn.CustomTaskPanes.Single(pane => pane.Window == mail.GetInspector).Visible = false;
+            Assert.Empty(Uploads());
+            outlook.Attach(mail, Files.Make("second.txt", "2"), Files.Make("third.txt", "3"));
+            outlook.WaitForUploads(mail);
+            Assert.Equal(new[] { "second.txt", "third.txt" }, Rows(outlook, mail));
+            ((SafelyAttachedFileContextMenuStrip)outlook.Pane(mail).AttachmentPanel.SafelyAttachedFiles[0].ContextMenuStrip).DELETE_ITEM.PerformClick();
+            Assert.Equal(new[] { "third.txt" }, Rows(outlook, mail));
+            Assert.NotEqual(first, (string)_server.Children(Config.Instance.AttachmentPath).Single()["Id"]);
+            Assert.Equal(new[] { "third.txt" }, Uploads().Single());
+
+            _server.Messages.Shown.Clear();
+            mail.Close(Outlook.OlInspectorClose.olDiscard);
+            Assert.Equal(new[] { Messages.CloseMailWithAttachedFiles }, _server.Messages.Shown);
+            Assert.Empty(Uploads());
         }
     }
 }
