@@ -185,7 +185,6 @@ namespace Tests
             for (var i = 0; i < 300 && files.Any(file => file.Status != jalteRex.Constants.UploadStatus.Uploaded); i++) Thread.Sleep(100);
             Thread.Sleep(200);
         }
-
     }
 
     public static class Ui
