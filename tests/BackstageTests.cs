@@ -78,21 +78,19 @@ namespace Tests
         [Fact]
         public void OptionsAreCheckedSavedAndRestoredOnCancel()
         {
-            void ChangeOptions(string folder, int? days, bool cancel)
+            void ChangeOptions(string folder, string days, bool cancel)
             {
                 Assert.True(Ui.WhenShown("OptionForm", form =>
                 {
                     form.Find<TextBox>("tbFolder").Text = folder;
-                    var numValidDate = form.Find<NumericUpDown>("numValidDate");
-                    if (days.HasValue) numValidDate.Value = days.Value;
-                    else numValidDate.Controls.OfType<TextBox>().Single().Text = "";
+                    form.Find<NumericUpDown>("numValidDate").Controls.OfType<TextBox>().Single().Text = days;
                     form.Find<Button>("btnSave").PerformClick();
                     if (cancel) form.Find<Button>("btnCancel").PerformClick();
                 }, () => _outlook.Ribbon.ChangeOptionsButton_Click(new RibbonControl("ButtonOptions", null))));
             }
 
-            ChangeOptions("Changed", null, true);
-            ChangeOptions(".", 3, true);
+            ChangeOptions("Changed", "", true);
+            ChangeOptions(".", "3", true);
             Assert.Equal(new[]
             {
                 Messages.EnterValidUntilDays,
@@ -100,8 +98,14 @@ namespace Tests
             }, _server.Messages.Shown);
             Assert.Equal((".Outlook attachments", 7), (Config.Instance.FolderNameOfAttachments, Config.Instance.ValidUntilDays));
 
-            ChangeOptions("Shared", 14, false);
+            ChangeOptions("Shared", "14", false);
             Assert.Equal((".Shared", 14), (Config.Instance.FolderNameOfAttachments, Config.Instance.ValidUntilDays));
+
+            // A typed value out of range is refused with its message; the days before stay.
+            _server.Messages.Shown.Clear();
+            ChangeOptions("Shared", "400", false);
+            Assert.Equal(new[] { Messages.LargeExpirationDateEntered }, _server.Messages.Shown);
+            Assert.Equal(14, Config.Instance.ValidUntilDays);
         }
 
         [Fact]

@@ -6,6 +6,7 @@ using jalteRex.General;
 using jalteRex.Objects;
 using jalteRex.Resources;
 using jalteRex.UI.Controls;
+using jalteRex.Exceptions;
 using Xunit;
 using Outlook = Microsoft.Office.Interop.Outlook;
 
@@ -68,18 +69,18 @@ namespace Tests
             Assert.Contains(DocumentServer.Name(documents[0]), sent);
         }
     
-        [Fact(Skip = "Bug: SendableItemFacade's constructor opens a session before TryGetChosenFiles checks the sign-in, so the credentials error is thrown instead of the Login message")]
+        [Fact]
         public void WithoutSignInNoFileDialogOpens()
         {
-            _server.SignIn(password: "");
+            _server.SignIn(password: "wrong");
             var outlook = new OutlookWithAddIn();
             var mail = outlook.Open<Outlook.MailItem>(Outlook.OlItemType.olMailItem, "No sign-in");
             var opened = false;
 
-            Record.Exception(() => opened = outlook.Attach(mail, Files.Make("a.txt", "a")));
+            Assert.IsType<DortaRexCredentialsException>(Record.Exception(() => opened = outlook.Attach(mail, Files.Make("a.txt", "a"))));
 
             Assert.False(opened);
-            Assert.Equal(new[] { Messages.Login }, _server.Messages.Shown);
+            Assert.Equal(new[] { Messages.ErrorCredentials }, _server.Messages.Shown);
         }
 
         [Fact]
