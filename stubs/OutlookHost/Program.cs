@@ -62,10 +62,11 @@ namespace OutlookHost
                 MessageBox.Show($"Cannot find the file {file}.", "Editor");
                 return 1;
             }
-            var box = new TextBox { Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Both, WordWrap = false, Dock = DockStyle.Fill, Text = File.ReadAllText(file) };
+            // A list of lines: Mono's text box takes minutes to show a long log.
+            var box = new ListBox { Dock = DockStyle.Fill, HorizontalScrollbar = true, IntegralHeight = false };
+            box.Items.AddRange(File.ReadAllLines(file));
             var form = new Form { Text = Path.GetFileName(file) + " - Editor", Width = 800, Height = 600 };
             form.Controls.Add(box);
-            form.Shown += (s, e) => box.Select(0, 0);
             Application.Run(form);
             return 0;
         }

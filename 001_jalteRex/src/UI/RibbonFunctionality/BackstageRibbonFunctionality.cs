@@ -66,6 +66,7 @@ namespace jalteRex.UI.RibbonFunctionality
             var connectionForm = new ConnectionForm();
             
             connectionForm.ShowDialog();
+            connectionForm.Dispose();
         }
 
         internal void ChangeOptions()
@@ -73,6 +74,7 @@ namespace jalteRex.UI.RibbonFunctionality
             var optionsForm = new OptionForm();
             
             optionsForm.ShowDialog();
+            optionsForm.Dispose();
         }
 
         #endregion
