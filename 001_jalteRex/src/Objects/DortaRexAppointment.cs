@@ -67,7 +67,7 @@ namespace jalteRex.Objects
         #region Events
 
         /// <summary>
-        /// Each add and remove builds a fresh ComAwareEventInfo so the handler is attached to the
+        /// Each add and remove goes through the item's event interface, so the handler is attached to the
         /// COM Send event of the appointment, not to this wrapper.
         /// </summary>
         public event ItemEvents_10_SendEventHandler BeforeSend
