@@ -190,12 +190,15 @@ namespace Tests
     public static class Ui
     {
         /// <summary>
-        /// Runs open, which shows a modal form; when a form whose type name contains formType is shown,
-        /// act drives it (a form still open a moment later is closed). Returns whether one was shown.
+        /// Runs open, which shows a modal form; when a form whose type name contains formType has been shown
+        /// for half a second, act drives it (a form still open a moment later is closed). Returns whether one was shown.
+        /// Mono's file dialog fills its list on a worker thread that waits for the UI thread: a click on
+        /// "Open" before that thread is done deadlocks, so no form is driven as soon as it appears.
         /// </summary>
         public static bool WhenShown(string formType, Action<Form> act, Action open)
         {
             Form shown = null;
+            var visibleTicks = 0;
             ExceptionDispatchInfo failure = null;
             var timer = new System.Windows.Forms.Timer { Interval = 100 };
             timer.Tick += (sender, e) =>
@@ -205,8 +208,10 @@ namespace Tests
                     shown.Close();
                     return;
                 }
-                shown = Application.OpenForms.Cast<Form>().FirstOrDefault(form => form.Visible && form.GetType().FullName.Contains(formType));
-                try { if (shown != null) act(shown); }
+                var visible = Application.OpenForms.Cast<Form>().FirstOrDefault(form => form.Visible && form.GetType().FullName.Contains(formType));
+                if (visible == null || ++visibleTicks < 5) return;
+                shown = visible;
+                try { act(shown); }
                 catch (Exception ex) { failure = ExceptionDispatchInfo.Capture(ex); }
             };
             timer.Start();
