@@ -91,19 +91,24 @@ namespace DortaRexServer
             while (true)
             {
                 var context = listener.GetContext();
-                try
+                // Each request has its own thread: an upload whose client stops sending (its thread
+                // aborted when the item closes) holds up no other request.
+                new System.Threading.Thread(() =>
                 {
-                    Handle(context);
-                }
-                catch (ServerException ex)
-                {
-                    Send(context, ex.Status, ex.Message);
-                }
-                catch (Exception ex)
-                {
-                    Console.Error.WriteLine(ex);
-                    Send(context, 500, ex.Message);
-                }
+                    try
+                    {
+                        Handle(context);
+                    }
+                    catch (ServerException ex)
+                    {
+                        Send(context, ex.Status, ex.Message);
+                    }
+                    catch (Exception ex)
+                    {
+                        Console.Error.WriteLine(ex);
+                        Send(context, 500, ex.Message);
+                    }
+                }) { IsBackground = true }.Start();
             }
         }
 
@@ -139,16 +144,31 @@ namespace DortaRexServer
                 var user = Authenticate(request);
                 var operation = path.Substring(CMIS_PREFIX.Length);
                 JObject arguments;
+                string upload = null;
                 if (operation == "createDocument")
                 {
                     arguments = JObject.Parse(Uri.UnescapeDataString(request.RawUrl.Split(new[] { "?args=" }, 2, StringSplitOptions.None)[1]));
+                    // The content arrives before the index is locked.
+                    upload = ContentFile(Guid.NewGuid().ToString("N") + ".part");
+                    using (var file = File.Create(upload)) request.InputStream.CopyTo(file);
                 }
                 else
                 {
                     arguments = JObject.Parse(new StreamReader(request.InputStream, Encoding.UTF8).ReadToEnd());
                 }
-                var answer = Cmis(operation, arguments, user, request);
-                Save();
+                JObject answer;
+                try
+                {
+                    lock (_index)
+                    {
+                        answer = Cmis(operation, arguments, user, request, upload);
+                        Save();
+                    }
+                }
+                finally
+                {
+                    if (upload != null) File.Delete(upload);
+                }
                 SendJson(context, answer);
             }
             else
@@ -175,7 +195,7 @@ namespace DortaRexServer
             throw new ServerException(401, "");
         }
 
-        private static JObject Cmis(string operation, JObject arguments, string user, HttpListenerRequest request)
+        private static JObject Cmis(string operation, JObject arguments, string user, HttpListenerRequest request, string upload)
         {
             switch (operation)
             {
@@ -188,15 +208,7 @@ namespace DortaRexServer
                     return TypeDefinition((string)arguments["id"]) ?? throw new ServerException(404, "No type " + arguments["id"]);
                 case "createDocument":
                     var document = Create(arguments, "cmis:document", user);
-                    try
-                    {
-                        using (var file = File.Create(ContentFile(document))) request.InputStream.CopyTo(file);
-                    }
-                    catch
-                    {
-                        Remove(document);
-                        throw;
-                    }
+                    File.Move(upload, ContentFile(document));
                     var properties = _index.Objects[document].Properties;
                     properties["cmis:contentStreamLength"] = new JArray(new FileInfo(ContentFile(document)).Length);
                     properties["cmis:contentStreamMimeType"] = new JArray(request.ContentType);
