@@ -1,7 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
+using jalteRex.Constants;
 using jalteRex.General;
 using jalteRex.Objects;
 using jalteRex.Resources;
@@ -135,6 +137,50 @@ namespace Tests
             Assert.True(mail.Sent);
             var document = _server.Children(Config.Instance.AttachmentPath + "/" + DocumentServer.Name(_server.Children(Config.Instance.AttachmentPath).Single())).Single();
             Assert.Equal("pw", (string)_server.Find("/policies/alice/" + document["Id"])["Properties"]["ds:password"][0]);
+            File.Delete(large);
+        }
+
+        [Fact]
+        public void AFileThatFailsToUploadShowsItsErrorAndBlocksSendingUntilRemoved()
+        {
+            var outlook = new OutlookWithAddIn();
+            var mail = outlook.Open<Outlook.MailItem>(Outlook.OlItemType.olMailItem, "Moved away");
+            var large = Sparse("large.bin", 50L << 20);
+            var moved = Files.Make("moved.txt", "m");
+
+            outlook.Attach(mail, large, moved);
+            File.Delete(moved);
+            var pane = outlook.Pane(mail);
+            for (var i = 0; i < 100 && pane.ParentTaskPane.ParentFacade.IsUploading; i++) Thread.Sleep(100);
+
+            var rows = pane.AttachmentPanel.SafelyAttachedFiles;
+            Assert.Equal(new[] { UploadStatus.Uploaded, UploadStatus.Outstanding }, rows.Select(row => row.Status).ToArray());
+            mail.Send();
+            Assert.False(mail.Sent);
+            Assert.Equal(new[] { Messages.ErrorUnknown, Messages.ItemCanNotBeSent }, _server.Messages.Shown);
+            ((SafelyAttachedFileContextMenuStrip)rows[1].ContextMenuStrip).DELETE_ITEM.PerformClick();
+            mail.Send();
+            Assert.True(mail.Sent);
+            File.Delete(large);
+        }
+
+        [Fact]
+        public void ClosingTheMailWhileAFileUploadsEndsItsAnimation()
+        {
+            var outlook = new OutlookWithAddIn();
+            var mail = outlook.Open<Outlook.MailItem>(Outlook.OlItemType.olMailItem, "Closed early");
+            var large = Sparse("large.bin", 50L << 20);
+            outlook.Attach(mail, large);
+            var row = outlook.Pane(mail).AttachmentPanel.SafelyAttachedFiles.Single();
+            var stateIcon = row.Controls.OfType<PictureBox>().Last();
+            for (var i = 0; i < 200 && row.Status != UploadStatus.Uploading; i++) Thread.Sleep(10);
+
+            mail.Close(Outlook.OlInspectorClose.olDiscard);
+            Thread.Sleep(200);
+            var image = stateIcon.Image;
+            Thread.Sleep(1200);
+            Assert.Same(image, stateIcon.Image);
+            Assert.Empty(Uploads());
             File.Delete(large);
         }
 

@@ -98,9 +98,10 @@ namespace jalteRex.UI.Controls
         {
             Status = UploadStatus.Outstanding;
             _menuStrip.DELETE_ITEM.Enabled = true;
-            _fileUploadStateIcon.Image = null;
             // Assumes SetUploading ran first; before that the thread field is null.
             _animateUploadingIconThread.Abort();
+            _animateUploadingIconThread.Join();
+            _fileUploadStateIcon.Image = null;
 
             // logging
             ClassLogger.Info(LogMessages.SafelyAttachedFileOutstanding, Id);
@@ -112,8 +113,9 @@ namespace jalteRex.UI.Controls
             // Deletion is blocked while uploading, matching CanBeRemovedFromPanel.
             _menuStrip.DELETE_ITEM.Enabled = false;
             // A new thread per upload; it loops forever and stops only through Abort in
-            // SetOutstanding or SetUploaded.
-            _animateUploadingIconThread = new Thread(new ThreadStart(AnimateUploadingIcon));
+            // SetOutstanding, SetUploaded or Dispose. In the background, it never keeps the
+            // program running.
+            _animateUploadingIconThread = new Thread(new ThreadStart(AnimateUploadingIcon)) { IsBackground = true };
             _animateUploadingIconThread.Start();
 
             // logging
@@ -126,6 +128,7 @@ namespace jalteRex.UI.Controls
             UploadedDocument = uploadedDocument;
             _menuStrip.DELETE_ITEM.Enabled = true;
             _animateUploadingIconThread.Abort();
+            _animateUploadingIconThread.Join();
             _fileUploadStateIcon.Image = FileResources.IconUploaded;
 
             // logging
@@ -159,6 +162,15 @@ namespace jalteRex.UI.Controls
                 }
                 throw new DortaRexGeneralException(e);
             }
+        }
+
+        /// <summary>
+        /// A row removed while its file uploads, e.g. when the item closes, ends its animation.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            _animateUploadingIconThread?.Abort();
+            base.Dispose(disposing);
         }
 
         #region Events

@@ -136,7 +136,9 @@ namespace jalteRex.UI.RibbonFunctionality
         private void StartUploadThread()
         {
             // Uploads run off the UI thread so Outlook stays responsive; the thread reads the
-            // pane's file list while the UI may still add files.
+            // pane's file list while the UI may still add files. IsUploading is set before the
+            // thread starts, so a second attach meanwhile starts no second thread.
+            IsUploading = true;
             _uploadThread = new System.Threading.Thread(() =>
                                                         {
                                                             UploadFiles();
@@ -319,6 +321,7 @@ namespace jalteRex.UI.RibbonFunctionality
 
                 if (canContinue)
                     chosenFiles.AddRange(fileDialog.FileNames);
+                fileDialog.Dispose();
             }
             catch (Exception e)
             {
@@ -522,14 +525,17 @@ namespace jalteRex.UI.RibbonFunctionality
             catch (CmisPermissionDeniedException)
             {
                 // A permission error is treated as an expired session: the session is renewed and
-                // the user is told, and the remaining files stay outstanding.
-                ShowSessionTimeout();
+                // the user is told, and the remaining files stay outstanding. A failed renewal has
+                // shown its message already; this thread has no caller to take it.
+                try { ShowSessionTimeout(); }
+                catch (DortaRexGeneralException) { }
             }
             catch (Exception e)
             {
-                // If the server is full, the file being uploaded goes back to outstanding so that
-                // it blocks sending; other errors are dropped silently.
-                if (e is DortaRexGeneralException { ErrorType: DortaRexError.ServerFull }) StopUploadingFile();
+                // The file being uploaded goes back to outstanding so that it blocks sending; an
+                // error that no DortaRex exception has shown yet is shown and logged here.
+                if (!(e is DortaRexExceptionBase)) _ = new DortaRexGeneralException(e);
+                StopUploadingFile();
             }
             finally
             {
