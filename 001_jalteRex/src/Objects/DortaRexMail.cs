@@ -50,10 +50,10 @@ namespace jalteRex.Objects
             }
             finally
             {
-                // Releases _baseItem as well as the temporaries, so the wrapped mail item must not
-                // be used through this instance after a body write.
+                // Releases the temporaries only; the wrapped mail item stays in use through this
+                // instance after a body write.
                 SendableItemUtils.ReleaseComObjects(
-                    new object[] { attachments, outlookPropertyAccessor,_baseItem });
+                    new object[] { attachments, outlookPropertyAccessor });
             }
         }
         #region Events

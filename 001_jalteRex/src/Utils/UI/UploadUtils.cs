@@ -45,6 +45,8 @@ namespace jalteRex.Utils.UI
                     {
                         throw;
                     }
+
+                    throw new DortaRexGeneralException(rootException);
                 }
             }
             catch (Exception rootException)
@@ -95,6 +97,8 @@ namespace jalteRex.Utils.UI
                     {
                         throw;
                     }
+
+                    throw new DortaRexGeneralException(rootException);
                 }
             }
             catch (Exception rootException)
