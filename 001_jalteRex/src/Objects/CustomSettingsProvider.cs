@@ -179,14 +179,14 @@ namespace jalteRex.Objects
         {
             if (File.Exists(GetConfigFilePath())) return;
 
-            // The empty file is created first so a later Exists check sees it even if writing the
-            // XML below fails; that failure leaves an empty file, which Load then rejects on every
-            // read.
-            var stream = File.Create(GetConfigFilePath());
-            stream.Close();
-
             try
             {
+                // The empty file is created first so a later Exists check sees it even if writing
+                // the XML below fails; that failure leaves an empty file, which Load then rejects on
+                // every read. If creating fails, the defaults stay.
+                var stream = File.Create(GetConfigFilePath());
+                stream.Close();
+
                 var settings = new XmlWriterSettings();
                 settings.Indent = true;
                 using (var writer = XmlWriter.Create(GetConfigFilePath(), settings))

@@ -119,13 +119,13 @@ namespace BranoLix.Object
         {
             if (!System.IO.File.Exists(GetConfigFilePath()))
             {
-                // The empty file is created and closed before XmlWriter opens it again. If writing
-                // then fails, an empty file stays behind and later reads log an XML error instead
-                // of recreating it.
-                var fileStream = System.IO.File.Create(GetConfigFilePath());
-                fileStream.Close();
                 try
                 {
+                    // The empty file is created and closed before XmlWriter opens it again. If
+                    // writing then fails, an empty file stays behind and later reads log an XML
+                    // error instead of recreating it; if creating fails, the defaults stay.
+                    var fileStream = System.IO.File.Create(GetConfigFilePath());
+                    fileStream.Close();
                     var xmlWriterSettings = new XmlWriterSettings();
                     xmlWriterSettings.Indent = true;
                     using (var xmlWriter = XmlWriter.Create(GetConfigFilePath(), xmlWriterSettings))
