@@ -2,6 +2,7 @@ using ExceptionService = BranoLix.Exceptions.DortaRexExceptionService;
 using System;
 using System.Configuration;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
 using BranoLix.Proxy;
@@ -363,7 +364,7 @@ namespace BranoLix.UI.Forms
 			xmlDoc.Save(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile);
 			var config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
 			config.Save(ConfigurationSaveMode.Modified);
-			ConfigurationManager.RefreshSection(DEFAULT_PROXY_TAG);
+			ConfigurationManager.RefreshSection(DEFAULT_PROXY_TAG.TrimStart('/'));
 		}
 
 		private void SetXmlToProxyAutoDetect(XmlDocument xmlDoc)
@@ -378,7 +379,7 @@ namespace BranoLix.UI.Forms
 			}
 
 			// set enabled="true"
-			foreach (XmlAttribute xmlAttribute in xmlDoc.SelectSingleNode(DEFAULT_PROXY_TAG)?.Attributes)
+			foreach (XmlAttribute xmlAttribute in xmlDoc.SelectSingleNode(DEFAULT_PROXY_TAG)?.Attributes.Cast<XmlAttribute>() ?? Enumerable.Empty<XmlAttribute>())
 			{
 				// Every attribute on defaultProxy is set, not only enabled. bool.ToString gives
 				// "True", so it is lowered to "true".
@@ -389,7 +390,7 @@ namespace BranoLix.UI.Forms
 		private void SetXmlToUseProxy(XmlDocument xmlDoc)
 		{
 			// set enabled="true"
-			foreach (XmlAttribute xmlAttribute in xmlDoc.SelectSingleNode(DEFAULT_PROXY_TAG)?.Attributes)
+			foreach (XmlAttribute xmlAttribute in xmlDoc.SelectSingleNode(DEFAULT_PROXY_TAG)?.Attributes.Cast<XmlAttribute>() ?? Enumerable.Empty<XmlAttribute>())
 			{
 				if (xmlAttribute.Name.Equals(ENABLED))
 				{
@@ -423,7 +424,7 @@ namespace BranoLix.UI.Forms
 		private void SetXmlToNotUseProxy(XmlDocument xmlDoc)
 		{
 			// set enabled="false"
-			foreach (XmlAttribute xmlAttribute in xmlDoc.SelectSingleNode(DEFAULT_PROXY_TAG)?.Attributes)
+			foreach (XmlAttribute xmlAttribute in xmlDoc.SelectSingleNode(DEFAULT_PROXY_TAG)?.Attributes.Cast<XmlAttribute>() ?? Enumerable.Empty<XmlAttribute>())
 			{
 				xmlAttribute.Value = false.ToString().ToLower();
 			}
