@@ -106,6 +106,7 @@ namespace jalteRex.AutoUpdater
                 Process exe = new Process();
                 exe.StartInfo.FileName = _dortaRexUpdateFilePath;
                 exe.Start();
+                exe.Dispose();
 
                 ClassLogger.Debug(LogMessages.UpdateFinished);
             }

@@ -153,9 +153,9 @@ namespace jalteRex.Objects
 
         }
 
-        public Uri DortaRexUploadUri => new Uri(Server + UPLOAD_PATH);
+        public Uri DortaRexUploadUri => new Uri(Server.AbsoluteUri.TrimEnd('/') + UPLOAD_PATH);
 
-        public Uri MelratroDrivaUpdateXmlUri => new Uri(Server + UPDATE_XML_PATH);
+        public Uri MelratroDrivaUpdateXmlUri => new Uri(Server.AbsoluteUri.TrimEnd('/') + UPDATE_XML_PATH);
 
         public Uri DortaRexDownloadUri => new Uri(Server + DOWNLOAD_PATH);
 

@@ -29,7 +29,7 @@ namespace jalteRex.RestInterface
             using (var client = new WebClient { Encoding = Encoding.UTF8 })
             {
                 client.Headers.Add(headerName, headerValue);
-                var content = client.DownloadString(server.AbsoluteUri + CURRENT_USER_RESOURCE);
+                var content = client.DownloadString(server.AbsoluteUri.TrimEnd('/') + CURRENT_USER_RESOURCE);
                 return (string)JObject.Parse(content)["id"];
             }
         }

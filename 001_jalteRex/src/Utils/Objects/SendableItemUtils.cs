@@ -44,10 +44,12 @@ namespace jalteRex.Utils.Objects
 
         public static void CreateAttachFileAsEmbeddedImage(Attachments attachments, out PropertyAccessor propertyAccessor)
         {            
-            propertyAccessor = attachments.Add(AttachFilePath, Type.Missing, Type.Missing, Type.Missing).PropertyAccessor;
+            var attachment = attachments.Add(AttachFilePath, Type.Missing, Type.Missing, Type.Missing);
+            propertyAccessor = attachment.PropertyAccessor;
             propertyAccessor.SetProperty(PROPERTY_TAG_CONTENT_TYPE, CONTENT_TYPE_ATTACHFILE);
             propertyAccessor.SetProperty(PROPERTY_TAG_CONTENT_ID, CONTENT_ID_ATTACHFILE);
             propertyAccessor.SetProperty(PROPERTY_TAG_CONTENT_ENCODING, true);
+            ReleaseComObjects(attachment);
         }
 
         #endregion

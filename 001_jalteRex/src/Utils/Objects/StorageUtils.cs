@@ -23,6 +23,7 @@ namespace jalteRex.Utils.Objects
             {
                 MAPIFolder folder = (MAPIFolder)Globals.ThisAddIn.Application.Session.GetDefaultFolder(OlDefaultFolders.olFolderInbox);
                 storageItem = folder.GetStorage(STORAGE_NAME, OlStorageIdentifierType.olIdentifyBySubject);
+                SendableItemUtils.ReleaseComObjects(folder);
             }
             catch (Exception rootException)
             {
@@ -38,6 +39,7 @@ namespace jalteRex.Utils.Objects
             {
                 MAPIFolder folder = (MAPIFolder)Globals.ThisAddIn.Application.Session.GetDefaultFolder(OlDefaultFolders.olFolderInbox);
                 StorageItem storageItem = folder.GetStorage(STORAGE_NAME, OlStorageIdentifierType.olIdentifyBySubject);
+                SendableItemUtils.ReleaseComObjects(storageItem, folder);
 
                 return true;
             }
