@@ -532,8 +532,11 @@ namespace jalteRex.UI.RibbonFunctionality
             }
             catch (Exception e)
             {
-                // The file being uploaded goes back to outstanding so that it blocks sending; an
-                // error that no DortaRex exception has shown yet is shown and logged here.
+                // A cancelled upload (its thread aborted as the item or the pane closes) leaves all
+                // as it is. Otherwise the file being uploaded goes back to outstanding so that it
+                // blocks sending; an error that no DortaRex exception has shown yet is shown and
+                // logged here.
+                if (System.Threading.Thread.CurrentThread.ThreadState.HasFlag(System.Threading.ThreadState.AbortRequested)) return;
                 if (!(e is DortaRexExceptionBase)) _ = new DortaRexGeneralException(e);
                 StopUploadingFile();
             }
