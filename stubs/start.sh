@@ -6,7 +6,7 @@ cd "$(dirname "$0")/.."
 export MONO_IOMAP=all PATH="$PWD/stubs/bin:$PATH"
 DATA="${DATA:-$HOME/.local/share/dortaRexDemo}"
 dotnet build -v q -nologo jalteRex.sln
-OUT=001_jalteRex/bin/Debug/net48
+OUT=jalteRex/bin/Debug/net48
 # What the add-in's installer puts in place: the icon that sent mails embed.
 ICONS="${XDG_CONFIG_HOME:-$HOME/.config}/dortaRex Outlook Add-In/Resources"
 mkdir -p "$ICONS" && cp "$OUT/AttachFileIcon.png" "$ICONS/"
