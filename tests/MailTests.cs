@@ -158,7 +158,7 @@ namespace Tests
             mail.Send();
             Assert.False(mail.Sent);
             Assert.Equal(new[] { Messages.ErrorUnknown, Messages.ItemCanNotBeSent }, _server.Messages.Shown);
-            ((SafelyAttachedFileContextMenuStrip)rows[1].ContextMenuStrip).DELETE_ITEM.PerformClick();
+            ((SafelyAttachedFileContextMenuStrip)rows[1].ContextMenuStrip).DeleteItem.PerformClick();
             mail.Send();
             Assert.True(mail.Sent);
             File.Delete(large);
@@ -198,7 +198,7 @@ namespace Tests
             outlook.Attach(mail, Files.Make("second.txt", "2"), Files.Make("third.txt", "3"));
             outlook.WaitForUploads(mail);
             Assert.Equal(new[] { "second.txt", "third.txt" }, Rows(outlook, mail));
-            ((SafelyAttachedFileContextMenuStrip)outlook.Pane(mail).AttachmentPanel.SafelyAttachedFiles[0].ContextMenuStrip).DELETE_ITEM.PerformClick();
+            ((SafelyAttachedFileContextMenuStrip)outlook.Pane(mail).AttachmentPanel.SafelyAttachedFiles[0].ContextMenuStrip).DeleteItem.PerformClick();
             Assert.Equal(new[] { "third.txt" }, Rows(outlook, mail));
             Assert.NotEqual(first, (string)_server.Children(Config.Instance.AttachmentPath).Single()["Id"]);
             Assert.Equal(new[] { "third.txt" }, Uploads().Single());

@@ -81,8 +81,8 @@ namespace jalteRex.UI.Controls
             this.numValidDate.Name = "numValidDate";
             this.numValidDate.Size = new System.Drawing.Size(44, 21);
             this.numValidDate.TabIndex = 13;
-            this.numValidDate.ToBigMessage = global::jalteRex.Resources.Messages.LargeExpirationDateEntered;
-            this.numValidDate.ToSmallMessage = global::jalteRex.Resources.Messages.SmallExpirationDateEntered;
+            this.numValidDate.TooBigMessage = global::jalteRex.Resources.Messages.LargeExpirationDateEntered;
+            this.numValidDate.TooSmallMessage = global::jalteRex.Resources.Messages.SmallExpirationDateEntered;
             this.numValidDate.Value = new decimal(new int[] {
             7,
             0,

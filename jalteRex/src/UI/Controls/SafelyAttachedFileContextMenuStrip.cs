@@ -25,20 +25,20 @@ namespace jalteRex.UI.Controls
             _openItem.Click += new EventHandler(ToolStripItem_Click);
             _openItem.Name = OPEN;
 
-            // DELETE_ITEM
-            DELETE_ITEM = new ToolStripMenuItem(Resources.UILabels.Delete);
-            DELETE_ITEM.Click += new EventHandler(ToolStripItem_Click);
-            DELETE_ITEM.Name = DELETE;
+            // DeleteItem
+            DeleteItem = new ToolStripMenuItem(Resources.UILabels.Delete);
+            DeleteItem.Click += new EventHandler(ToolStripItem_Click);
+            DeleteItem.Name = DELETE;
 
             // context menu
             Items.Add(_openItem);
-            Items.Add(DELETE_ITEM);
+            Items.Add(DeleteItem);
         }
 
         /// <summary>
         /// Exposed so the owning control can disable deletion while an upload is running.
         /// </summary>
-        public ToolStripMenuItem DELETE_ITEM { get; set; }
+        public ToolStripMenuItem DeleteItem { get; set; }
 
         private void ToolStripItem_Click(object sender, EventArgs e)
         {

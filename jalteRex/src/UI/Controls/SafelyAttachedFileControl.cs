@@ -27,14 +27,14 @@ namespace jalteRex.UI.Controls
         /// <summary>
         /// Milliseconds per animation frame, so four frames make a two second cycle.
         /// </summary>
-        private const int SECONDS_CHANGE_UPLOADING_ICON = 500;
+        private const int MILLISECONDS_CHANGE_UPLOADING_ICON = 500;
         private const string SPACE = " ";
 
         private readonly AttachmentPanel _parentPanel;
 
         private PictureBox _fileIcon;
         private PictureBox _fileUploadStateIcon;
-        private Label _seperatorLabel;
+        private Label _separatorLabel;
         private SafelyAttachedFileContextMenuStrip _menuStrip;
         private Thread _animateUploadingIconThread;
 
@@ -58,13 +58,13 @@ namespace jalteRex.UI.Controls
             Controls.Add(_fileIcon);
             Controls.Add(FileLinkLabel);
             Controls.Add(_fileUploadStateIcon);
-            Controls.Add(_seperatorLabel);
+            Controls.Add(_separatorLabel);
 
             AutoSize = true;
             // Width 0 leaves width unbounded; height is capped at the file icon, so a failed icon
             // load gives a zero-height row.
             MaximumSize = new Size(0, _fileIcon.Height);
-            GotFocus += new System.EventHandler(FileLabel_GotFocus);
+            GotFocus += new System.EventHandler(SafelyAttachedFileControl_GotFocus);
 
             // create file entry
             Path = filepath;
@@ -97,7 +97,7 @@ namespace jalteRex.UI.Controls
         public void SetOutstanding()
         {
             Status = UploadStatus.Outstanding;
-            _menuStrip.DELETE_ITEM.Enabled = true;
+            _menuStrip.DeleteItem.Enabled = true;
             // Assumes SetUploading ran first; before that the thread field is null.
             _animateUploadingIconThread.Abort();
             _animateUploadingIconThread.Join();
@@ -111,7 +111,7 @@ namespace jalteRex.UI.Controls
         {
             Status = UploadStatus.Uploading;
             // Deletion is blocked while uploading, matching CanBeRemovedFromPanel.
-            _menuStrip.DELETE_ITEM.Enabled = false;
+            _menuStrip.DeleteItem.Enabled = false;
             // A new thread per upload; it loops forever and stops only through Abort in
             // SetOutstanding, SetUploaded or Dispose. In the background, it never keeps the
             // program running.
@@ -126,7 +126,7 @@ namespace jalteRex.UI.Controls
         {
             Status = UploadStatus.Uploaded;
             UploadedDocument = uploadedDocument;
-            _menuStrip.DELETE_ITEM.Enabled = true;
+            _menuStrip.DeleteItem.Enabled = true;
             _animateUploadingIconThread.Abort();
             _animateUploadingIconThread.Join();
             _fileUploadStateIcon.Image = FileResources.IconUploaded;
@@ -195,7 +195,7 @@ namespace jalteRex.UI.Controls
             OnPreviewKeyDown(e);
         }
 
-        private void FileLabel_GotFocus(object sender, EventArgs e)
+        private void SafelyAttachedFileControl_GotFocus(object sender, EventArgs e)
         {
             FileLinkLabel.Focus();
         }
@@ -272,7 +272,7 @@ namespace jalteRex.UI.Controls
 
         private void InitializeSeparatorLabel()
         {
-            _seperatorLabel = new Label { Text = SPACE, TextAlign = ContentAlignment.BottomLeft, Left = _fileIcon.Width + FileLinkLabel.PreferredWidth + _fileUploadStateIcon.Width, AutoSize = true };
+            _separatorLabel = new Label { Text = SPACE, TextAlign = ContentAlignment.BottomLeft, Left = _fileIcon.Width + FileLinkLabel.PreferredWidth + _fileUploadStateIcon.Width, AutoSize = true };
         }
 
         private void CreateContextMenu()
@@ -299,7 +299,7 @@ namespace jalteRex.UI.Controls
                 foreach (var icon in icons)
                 {
                     _fileUploadStateIcon.Image = icon;
-                    Thread.Sleep(SECONDS_CHANGE_UPLOADING_ICON);
+                    Thread.Sleep(MILLISECONDS_CHANGE_UPLOADING_ICON);
                 }
             }
         }

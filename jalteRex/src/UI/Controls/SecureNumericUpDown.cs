@@ -14,15 +14,15 @@ namespace jalteRex.UI.Controls
         {
         }
 
-        public SecureNumericUpDown(string toSmallMessage, string toBigMessage)
+        public SecureNumericUpDown(string tooSmallMessage, string tooBigMessage)
         {
-            ToSmallMessage = toSmallMessage;
-            ToBigMessage = toBigMessage;
+            TooSmallMessage = tooSmallMessage;
+            TooBigMessage = tooBigMessage;
         }
 
-        public string ToBigMessage { get; set; }
+        public string TooBigMessage { get; set; }
 
-        public string ToSmallMessage { get; set; }
+        public string TooSmallMessage { get; set; }
 
         protected override void ValidateEditText()
         {
@@ -46,7 +46,7 @@ namespace jalteRex.UI.Controls
             if (!UserEdit || !decimal.TryParse(Text, out var enteredValue) || (enteredValue >= Minimum && enteredValue <= Maximum)) return false;
 
             UserEdit = false;
-            DortaRexExceptionService.MessageBoxService.Show(MessageType.Warning, enteredValue < Minimum ? ToSmallMessage : ToBigMessage);
+            DortaRexExceptionService.MessageBoxService.Show(MessageType.Warning, enteredValue < Minimum ? TooSmallMessage : TooBigMessage);
             return true;
         }
     }

@@ -396,15 +396,15 @@ namespace jalteRex.UI.RibbonFunctionality
         ///     Method to prevent uploading files with the same name to the same target directory on
         ///     DortaRex due to merge could result in indeterminable cases
         /// </summary>
-        /// <param name="chosenfiles">files, that the user chose to upload to DortaRex</param>
-        private void RemoveFilesDouble(List<string> chosenfiles)
+        /// <param name="chosenFiles">files, that the user chose to upload to DortaRex</param>
+        private void RemoveFilesDouble(List<string> chosenFiles)
         {
             var invalidFiles = new List<string>();
             // Only names already on a visible pane are compared; duplicates within one selection
             // are not checked here.
             if (TaskPaneIsInUse)
             {
-                foreach (var chosenFile in chosenfiles)
+                foreach (var chosenFile in chosenFiles)
                 {
                     var fileNameChosen = Path.GetFileName(chosenFile);
                     // Adds the chosen path once for every attached file with the same name, so the
@@ -416,20 +416,20 @@ namespace jalteRex.UI.RibbonFunctionality
                 }
 
                 foreach (var fileToRemove in invalidFiles)
-                    chosenfiles.Remove(fileToRemove);
+                    chosenFiles.Remove(fileToRemove);
 
                 if (invalidFiles.Count > 0)
                     throw new DortaRexDoubleFileNameException(invalidFiles);
             }
         }
 
-        private void CheckTotalSize(List<string> chosenfiles)
+        private void CheckTotalSize(List<string> chosenFiles)
         {
             var allFiles = new List<string>();
             if (TaskPaneIsInUse)
                 allFiles.AddRange(SafelyAttachedFiles.Select(file => file.Path).ToList());
 
-            allFiles.AddRange(chosenfiles);
+            allFiles.AddRange(chosenFiles);
 
             // Counts files already attached plus the new ones against 20 GB, for example three
             // attached 6 GB files and a new 3 GB file make 21 GB and reject the whole selection.
@@ -481,8 +481,8 @@ namespace jalteRex.UI.RibbonFunctionality
                         if(_uploadFolder != null)
                         {
                             var session = Config.Instance.CreateTemporarySession();
-                            var upLoadFolder = FolderUtils.GetFolder(session, _uploadFolder?.Path);
-                            upLoadFolder?.DeleteTree(true, UnfileObject.Delete, true);
+                            var folderToDelete = FolderUtils.GetFolder(session, _uploadFolder?.Path);
+                            folderToDelete?.DeleteTree(true, UnfileObject.Delete, true);
                             break;
                         }
                         throw new DortaRexGeneralException(e);
@@ -504,7 +504,7 @@ namespace jalteRex.UI.RibbonFunctionality
             {
                 // The thread uses its own temporary session for uploads, separate from the
                 // facade's session.
-                var rfcSession = Config.Instance.CreateTemporarySession();
+                var uploadSession = Config.Instance.CreateTemporarySession();
 
                 IsUploading = true;
 
@@ -515,7 +515,7 @@ namespace jalteRex.UI.RibbonFunctionality
                 while (UploadUtils.GetFirstFile(SafelyAttachedFiles, out var safelyAttachedFileControl, UploadStatus.Outstanding))
                 {
                     safelyAttachedFileControl.SetUploading();
-                    safelyAttachedFileControl.SetUploaded(DocumentUtils.UploadFile(rfcSession, _uploadFolder, safelyAttachedFileControl.Path));
+                    safelyAttachedFileControl.SetUploaded(DocumentUtils.UploadFile(uploadSession, _uploadFolder, safelyAttachedFileControl.Path));
 
                     // Deletion of removed files happens inside the loop after each upload, so
                     // queued removals wait until the next upload completes.
