@@ -26,12 +26,12 @@ namespace jalteRex.DotCMIS
         private static Dictionary<string, object> CreateFullPolicyProperties(Dictionary<string, object> policyProperties,
             string documentId)
         {
-            var createFullPolicyProperties = PropertyCreationUtils.GetPropertiesToCreatePublicPolicy(documentId);
+            var fullPolicyProperties = PropertyCreationUtils.GetPropertiesToCreatePublicPolicy(documentId);
 
             policyProperties.ToList()
-                .ForEach(keyValuePair => createFullPolicyProperties.Add(keyValuePair.Key, keyValuePair.Value));
+                .ForEach(keyValuePair => fullPolicyProperties.Add(keyValuePair.Key, keyValuePair.Value));
 
-            return createFullPolicyProperties;
+            return fullPolicyProperties;
         }
 
         /// <summary>
@@ -141,10 +141,10 @@ namespace jalteRex.DotCMIS
 
             try
             {
-                var policyId = session.GetObjectByPath(
+                var policy = session.GetObjectByPath(
                     $"/policies/{username}/{attachmentDocument.Id}", SessionUtils.CreateOperationContext(session));
-                attachmentDocument.ApplyPolicy(policyId);
-                ClassLogger.Info(LogMessages.ApplyPolicy, attachmentDocument.Id, policyId.Id);
+                attachmentDocument.ApplyPolicy(policy);
+                ClassLogger.Info(LogMessages.ApplyPolicy, attachmentDocument.Id, policy.Id);
             }
             catch (CmisObjectNotFoundException)
             {

@@ -41,40 +41,32 @@ namespace jalteRex.DotCMIS
 
         public static Dictionary<string, object> GetPropertiesToCreatePublicPolicy(string policyName)
         {
-            var publicPolicyPropertyDictionaryToCreate = new Dictionary<string, object>(2){
+            return new Dictionary<string, object>(2){
                 { PropertyIds.Name, policyName },
                 {PropertyIds.ObjectTypeId, DsPolicyTypeId.Public.GetCmisValue()},
             };
-
-            return publicPolicyPropertyDictionaryToCreate;
         }
 
         public static Dictionary<string, object> GetPropertyToCreatePasswordPolicy(string password)
         {
             // The key is the policy type's CMIS value, which serves here as the property id.
-            var passwordPolicyPropertyDictionaryToCreate =
-                new Dictionary<string, object>(1) { { DsPolicyTypeId.Password.GetCmisValue(), password } };
-
-            return passwordPolicyPropertyDictionaryToCreate;
+            return new Dictionary<string, object>(1) { { DsPolicyTypeId.Password.GetCmisValue(), password } };
         }
 
         public static Dictionary<string, object> GetPropertyToCreateValidUntilPolicy(DateTime validUntilDate)
         {
-            var passwordPolicyPropertyDictionaryToCreate =
-                new Dictionary<string, object>(1) { { DsPolicyTypeId.ValidUntil.GetCmisValue(), validUntilDate } };
-
-            return passwordPolicyPropertyDictionaryToCreate;
+            return new Dictionary<string, object>(1) { { DsPolicyTypeId.ValidUntil.GetCmisValue(), validUntilDate } };
         }
 
         public static Dictionary<string, object> GetPropertyToCreatePasswordAndValidUntilPolicy(string password, DateTime validUntilDate)
         {
             // Combines both rules into one property set; the two keys differ, so Add cannot
             // collide.
-            var createPropertyToCreatePasswordAndValidUntilPolicy = GetPropertyToCreatePasswordPolicy(password);
+            var passwordAndValidUntilPolicyProperties = GetPropertyToCreatePasswordPolicy(password);
 
-            GetPropertyToCreateValidUntilPolicy(validUntilDate).ToList<KeyValuePair<string, object>>().ForEach(keyValuePair => createPropertyToCreatePasswordAndValidUntilPolicy.Add(keyValuePair.Key, keyValuePair.Value));
+            GetPropertyToCreateValidUntilPolicy(validUntilDate).ToList<KeyValuePair<string, object>>().ForEach(keyValuePair => passwordAndValidUntilPolicyProperties.Add(keyValuePair.Key, keyValuePair.Value));
 
-            return createPropertyToCreatePasswordAndValidUntilPolicy;
+            return passwordAndValidUntilPolicyProperties;
         }
 
         public static Dictionary<string, object> GetPropertiesToWatchFile(ICmisObject uploadedObject)

@@ -75,7 +75,7 @@ namespace jalteRex.DotCMIS
 
         public static Dictionary<string, string> GetPropertiesToCreateSession(Uri atomPubUrl, string user, string password, string repositoryId)
         {
-            var sessionParameters = new Dictionary<string, string>(7)
+            return new Dictionary<string, string>(7)
             {
                 [SessionParameter.BindingType] = BindingType.AtomPub,
                 [SessionParameter.ConnectTimeout] = CONNECT_TIMEOUT,
@@ -86,8 +86,6 @@ namespace jalteRex.DotCMIS
                 [SessionParameter.RepositoryId] = repositoryId,
                 ["org.apache.chemistry.dotcmis.binding.auth.classname"] = "DotCMIS.Binding.NtlmAuthenticationProvider"
             };
-
-            return sessionParameters;
         }
 
         public static IOperationContext CreateOperationContext(ISession session)

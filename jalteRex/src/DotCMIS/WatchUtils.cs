@@ -35,11 +35,11 @@ namespace jalteRex.DotCMIS
             return userId + ":" + uploadedObject.Id;
         }
 
-        public static void ApplyWatch(IDocument document, string path, string username)
+        public static void ApplyWatch(IDocument document, string path, string userId)
         {
             // The watched type is set first, because the watchers property belongs to it.
             document.UpdateProperties(PropertyCreationUtils.GetPropertiesToWatchFile(document));
-            document.UpdateProperties(PropertyCreationUtils.GetPropertiesToSetDownloadWatchers(document, username));
+            document.UpdateProperties(PropertyCreationUtils.GetPropertiesToSetDownloadWatchers(document, userId));
             ClassLogger.Info("Applied watch to {0} {1}", Path.GetExtension(path), document.Id);
         }
     }

@@ -26,8 +26,7 @@ namespace jalteRex.Exceptions
             var fileNames = doubleFiles.Select(DortaRexAgreements.GetDisplayNameOfAttachedFile).ToList();
             // One line per file, e.g. two files give "a.txt (1 KB)" and "b.txt (2 KB)" on separate
             // lines.
-            string result = string.Join(Environment.NewLine, fileNames);
-            return result;
+            return string.Join(Environment.NewLine, fileNames);
         }
 
         public override DortaRexError ErrorType

@@ -22,8 +22,7 @@ namespace jalteRex.Exceptions
         {
             // Paths become name and size entries, which requires the files still to exist.
             var fileNames = tooBigFiles.Select(DortaRexAgreements.GetDisplayNameOfAttachedFile).ToList();
-            string result = string.Join(Environment.NewLine, fileNames);
-            return result;
+            return string.Join(Environment.NewLine, fileNames);
         }
 
         public override DortaRexError ErrorType

@@ -21,9 +21,7 @@ namespace jalteRex.Exceptions
         private static string ConvertToString(List<string> invalidNamedFiles)
         {
             var attachments = invalidNamedFiles.Select(DortaRexAgreements.GetDisplayNameOfAttachedFile).ToList();
-            var returnString = String.Join(Environment.NewLine, attachments);
-
-            return returnString;
+            return String.Join(Environment.NewLine, attachments);
         }
 
         public override DortaRexError ErrorType => DortaRexError.InvalidCharacter;

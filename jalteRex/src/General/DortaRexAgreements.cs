@@ -26,8 +26,7 @@ namespace jalteRex.General
         public static string ConvertToCmisPath(string path)
         {
             // Turns backslashes into forward slashes, e.g. "a\b\c.txt" becomes "a/b/c.txt".
-            string cmisPath = path.Replace(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
-            return cmisPath;
+            return path.Replace(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
         }
 
         /// <summary>
@@ -48,8 +47,7 @@ namespace jalteRex.General
         {
             get
             {
-                Uri uri = new Uri("https://www.product-faq.example/?id=183");
-                return uri;
+                return new Uri("https://www.product-faq.example/?id=183");
             }
         }
 

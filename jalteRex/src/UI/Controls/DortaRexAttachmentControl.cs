@@ -168,8 +168,7 @@ namespace jalteRex.UI.Controls
                     CONTROL_SPACING + 
                     this.FileProtectionControl.Height;
 
-                var customTaskPane = ParentTaskPane.BaseCustomTaskPane;
-                customTaskPane.Height = height;
+                ParentTaskPane.BaseCustomTaskPane.Height = height;
             } catch {}
 		}
         #endregion

@@ -125,7 +125,7 @@ namespace jalteRex.Utils.UI
             {
                 string folderNameOfAttachedFiles = Guid.NewGuid().ToString() + UILabels.FolderNameNotSent;
 
-                return FolderUtils.CreateFolder(Config.Instance.Session, Config.Instance.AttachmentPath, folderNameOfAttachedFiles); ;
+                return FolderUtils.CreateFolder(Config.Instance.Session, Config.Instance.AttachmentPath, folderNameOfAttachedFiles);
             }
             catch (CmisPermissionDeniedException)
             {
@@ -165,7 +165,7 @@ namespace jalteRex.Utils.UI
         {
             try
             {
-                var username = "";
+                var userId = "";
 
                 //REST session
                 if (config.WithAzureAd)
@@ -174,16 +174,16 @@ namespace jalteRex.Utils.UI
 
                     var accessToken = authenticator.GetAccessTokenString().Result;
 
-                    username = RestInterfaceUtils.GetCurrentUserId(config.Server, accessToken);
+                    userId = RestInterfaceUtils.GetCurrentUserId(config.Server, accessToken);
                 }
                 else
                 {
-                    username = RestInterfaceUtils.GetCurrentUserId(config.Server, config.Username, config.Password);
+                    userId = RestInterfaceUtils.GetCurrentUserId(config.Server, config.Username, config.Password);
                 }
 
                 foreach (var safelyAttachedFile in safelyAttachedFiles)
                 {
-                    WatchUtils.ApplyWatch(safelyAttachedFile.UploadedDocument, safelyAttachedFile.Path, username);
+                    WatchUtils.ApplyWatch(safelyAttachedFile.UploadedDocument, safelyAttachedFile.Path, userId);
                 }
             }
             catch (Exception exc)
