@@ -23,7 +23,7 @@ namespace jalteRex.AutoUpdater
         private const string PRODUCT_NAME = "dortaRex Outlook Add-In";
 
         // Names for the update process
-        private const string UPADTE_FOLDER = "Update";
+        private const string UPDATE_FOLDER = "Update";
         private const string UPDATE_FILE = "/update.exe";
 
         // Xml structure and tags for the update process
@@ -55,7 +55,7 @@ namespace jalteRex.AutoUpdater
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
 
             _dortaRexRoamingPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), PRODUCT_NAME);
-            _dortaRexUpdatePath = Path.Combine(_dortaRexRoamingPath, UPADTE_FOLDER);
+            _dortaRexUpdatePath = Path.Combine(_dortaRexRoamingPath, UPDATE_FOLDER);
             _dortaRexUpdateFilePath = _dortaRexUpdatePath + UPDATE_FILE;
         }
 

@@ -40,12 +40,12 @@ namespace jalteRex.Objects
         {
             AuthenticationResult result = await GetToken();
             // If sign-in failed, result is null and this line throws NullReferenceException.
-            string password = await getSessionIdFromToken(result.AccessToken);
+            string sessionId = await getSessionIdFromToken(result.AccessToken);
 
 
             SessionUtils.CheckConnection(
                 new Uri(serverConnection + "/cmis/atom11/"),
-                SESSIONID_LOGIN_TOKEN, password, Properties.Settings.Default.RepositoryId);
+                SESSIONID_LOGIN_TOKEN, sessionId, Properties.Settings.Default.RepositoryId);
             return result.Account.Username;
         }
 
@@ -53,11 +53,11 @@ namespace jalteRex.Objects
         {
             var result = await GetToken();
             Logger.Info("Got Token for: '" + result.Account.Username + "'");
-            string password = await getSessionIdFromToken(result.AccessToken);
+            string sessionId = await getSessionIdFromToken(result.AccessToken);
 
             return SessionUtils.CreateSession(
                 new Uri(serverConnection + "/cmis/atom11/"),
-                SESSIONID_LOGIN_TOKEN, password, Properties.Settings.Default.RepositoryId, true);
+                SESSIONID_LOGIN_TOKEN, sessionId, Properties.Settings.Default.RepositoryId, true);
         }
 
         public async Task<string> GetAccessTokenString()
@@ -101,8 +101,7 @@ namespace jalteRex.Objects
             {
                 try
                 {
-                    var result = await AcquireSilent(app, scopes, accounts);
-                    return result;
+                    return await AcquireSilent(app, scopes, accounts);
                 }
                 catch (MsalUiRequiredException e)
                 {
@@ -122,8 +121,7 @@ namespace jalteRex.Objects
             {
                 // SelectAccount always shows the picker, even with a cached account passed as a
                 // hint; any failure is logged and null is returned instead of thrown.
-                AuthenticationResult result = await app.AcquireTokenInteractive(scopes).WithAccount(accounts.FirstOrDefault()).WithPrompt(Microsoft.Identity.Client.Prompt.SelectAccount).ExecuteAsync();
-                return result;
+                return await app.AcquireTokenInteractive(scopes).WithAccount(accounts.FirstOrDefault()).WithPrompt(Microsoft.Identity.Client.Prompt.SelectAccount).ExecuteAsync();
             }
             catch (Exception e)
             {
@@ -136,8 +134,7 @@ namespace jalteRex.Objects
         {
             // Only MsalUiRequiredException is caught by the caller; other errors from here
             // propagate.
-            AuthenticationResult result = await app.AcquireTokenSilent(scopes, accounts.FirstOrDefault()).ExecuteAsync();
-            return result;
+            return await app.AcquireTokenSilent(scopes, accounts.FirstOrDefault()).ExecuteAsync();
         }
     }
 }

@@ -52,8 +52,7 @@ namespace jalteRex.Objects
             var dirPath = GetDirPath();
             // The settings file lives next to the add-in assembly, so that folder must be
             // writable.
-            var filePath = dirPath + System.IO.Path.DirectorySeparatorChar + "ralvizaAddIn.config";
-            return filePath;
+            return dirPath + System.IO.Path.DirectorySeparatorChar + "ralvizaAddIn.config";
         }
 
         #region SettingsProvider Member Functions

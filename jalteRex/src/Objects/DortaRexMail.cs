@@ -106,7 +106,7 @@ namespace jalteRex.Objects
         /// <summary>
         /// Separator text inserted into mail bodies; appointments return an empty string instead.
         /// </summary>
-        public string Formatting => $"<br />";
+        public string Formatting => "<br />";
 
         public bool IsSent { get; set; }
 

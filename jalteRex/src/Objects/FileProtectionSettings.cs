@@ -76,10 +76,9 @@ namespace jalteRex.Objects
         {
             // The password is used only when UsePassword is true; otherwise only the expiry policy
             // is created, whatever Password holds.
-            Dictionary<string, object> properties = UsePassword
+            return UsePassword
                 ? PropertyCreationUtils.GetPropertyToCreatePasswordAndValidUntilPolicy(Password, ValidUntilDate)
                 : PropertyCreationUtils.GetPropertyToCreateValidUntilPolicy(ValidUntilDate);
-            return properties;
         }
 
         #endregion Methods

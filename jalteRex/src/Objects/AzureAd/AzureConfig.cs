@@ -10,11 +10,11 @@ namespace jalteRex.Objects.AzureAd
         private static readonly NLog.Logger Logger = NLog.LogManager.GetCurrentClassLogger();
         private const string AZURE_CONFIG_RESOURCE = "/rest/v1.0/azure/config";
 
-        private AzureConfig(bool azureEnabled, string clientId, string authoritiy)
+        private AzureConfig(bool azureEnabled, string clientId, string authority)
         {
             AzureEnabled = azureEnabled;
             ClientId = clientId;
-            Authority = authoritiy;
+            Authority = authority;
         }
 
         public static AzureConfig GetConfig(string serverConnection)

@@ -19,13 +19,13 @@ namespace jalteRex.Utils.Objects
 
             string shortenedNameOfFolder;
 
-            if (nameOfFolder.Length <= 255)
+            if (nameOfFolder.Length <= DortaRexAgreements.MAX_LENGTH_OF_FOLDER_NAME)
             {
                 shortenedNameOfFolder = nameOfFolder.ToString();
             }
             else
             {
-                shortenedNameOfFolder = nameOfFolder.ToString().Substring(0, 255);
+                shortenedNameOfFolder = nameOfFolder.ToString().Substring(0, DortaRexAgreements.MAX_LENGTH_OF_FOLDER_NAME);
             }
 
             return shortenedNameOfFolder;

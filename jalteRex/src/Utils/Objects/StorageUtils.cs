@@ -21,7 +21,7 @@ namespace jalteRex.Utils.Objects
 
             try
             {
-                MAPIFolder folder = (MAPIFolder)Globals.ThisAddIn.Application.Session.GetDefaultFolder(OlDefaultFolders.olFolderInbox);
+                MAPIFolder folder = Globals.ThisAddIn.Application.Session.GetDefaultFolder(OlDefaultFolders.olFolderInbox);
                 storageItem = folder.GetStorage(STORAGE_NAME, OlStorageIdentifierType.olIdentifyBySubject);
                 SendableItemUtils.ReleaseComObjects(folder);
             }
@@ -37,7 +37,7 @@ namespace jalteRex.Utils.Objects
         {            
             try
             {
-                MAPIFolder folder = (MAPIFolder)Globals.ThisAddIn.Application.Session.GetDefaultFolder(OlDefaultFolders.olFolderInbox);
+                MAPIFolder folder = Globals.ThisAddIn.Application.Session.GetDefaultFolder(OlDefaultFolders.olFolderInbox);
                 StorageItem storageItem = folder.GetStorage(STORAGE_NAME, OlStorageIdentifierType.olIdentifyBySubject);
                 SendableItemUtils.ReleaseComObjects(storageItem, folder);
 
