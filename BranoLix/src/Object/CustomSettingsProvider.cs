@@ -32,16 +32,14 @@ namespace BranoLix.Object
 
         private string GetDirPath()
         {
-            var sPath = System.IO.Path.GetDirectoryName(
+            return System.IO.Path.GetDirectoryName(
                 new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath);
-            return sPath;
         }
 
         private string GetConfigFilePath()
         {
             var path = GetDirPath();
-            var test = path + System.IO.Path.DirectorySeparatorChar + "bfmAddInProxy.config";
-            return test;
+            return path + System.IO.Path.DirectorySeparatorChar + "bfmAddInProxy.config";
         }
 
         public override SettingsPropertyValueCollection GetPropertyValues(SettingsContext context,
@@ -242,10 +240,9 @@ namespace BranoLix.Object
         {
             foreach (DictionaryEntry attribute in property.Attributes)
             {
-                Attribute attr = (Attribute) attribute.Value;
                 // An exact type match is used, so a subclass of UserScopedSettingAttribute is not
                 // treated as user scoped.
-                if (attr.GetType() == typeof(UserScopedSettingAttribute)) return true;
+                if (attribute.Value.GetType() == typeof(UserScopedSettingAttribute)) return true;
             }
 
             return false;

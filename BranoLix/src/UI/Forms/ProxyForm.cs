@@ -88,7 +88,7 @@ namespace BranoLix.UI.Forms
 		{
 			InitializeComponent();
 			SetLabelTexts();
-			FormClosing += ConnectionForm_FormClosing;
+			FormClosing += ProxyForm_FormClosing;
 
 			// read current proxy settings
 			_originUseProxy = Proxy.Proxy.ProxyCredentials.ProxyEnabled;
@@ -142,7 +142,7 @@ namespace BranoLix.UI.Forms
 			}
 		}
 
-		private void ConnectionForm_FormClosing(object sender, FormClosingEventArgs e)
+		private void ProxyForm_FormClosing(object sender, FormClosingEventArgs e)
 		{
 			// Only Cancel restores. An OK result from Save keeps the new values.
 			if (DialogResult != DialogResult.Cancel) return;
@@ -233,7 +233,7 @@ namespace BranoLix.UI.Forms
 				{
 					if (cbProvideCredentials.Checked)
 					{
-						if (UserNameAndPassowrdGiven())
+						if (UserNameAndPasswordGiven())
 						{
 							valid = true;
 						}
@@ -301,7 +301,7 @@ namespace BranoLix.UI.Forms
 			// The default TryParse style allows surrounding whitespace and a sign. " 8080 " and
 			// "+80" pass, while "0", "65536" and "80a" fail. The text is stored as typed, not as
 			// the parsed number.
-			if (!Int32.TryParse(tbProxyPort.Text, out int proxyPort) || (proxyPort < 1 || proxyPort > 65535))
+			if (!Int32.TryParse(tbProxyPort.Text, out int proxyPort) || (proxyPort < 1 || proxyPort > ProxyUtils.MAX_PORTNUMBER))
 			{
 				lblError.Text = UILabels.ProvideValidProxyPort;
 				valid = false;
@@ -310,7 +310,7 @@ namespace BranoLix.UI.Forms
 			return valid;
 		}
 
-		private bool UserNameAndPassowrdGiven()
+		private bool UserNameAndPasswordGiven()
 		{
 			var valid = true;
 
@@ -510,7 +510,7 @@ namespace BranoLix.UI.Forms
 		#region Disposal
 
 		/// <summary>
-		/// Meaning: implements IDisposable.
+		/// Implements IDisposable.
 		/// </summary>
 		/// <param name="disposing">if set to <c>true</c> [disposing].</param>
 		protected override void Dispose(bool disposing)
@@ -520,7 +520,7 @@ namespace BranoLix.UI.Forms
 				components.Dispose();
 			}
 
-			base.Dispose(disposing); // Meaning: disposes unmanaged managed resources of Form.
+			base.Dispose(disposing); // Disposes the resources of the Form itself.
 		}
 
 		#endregion

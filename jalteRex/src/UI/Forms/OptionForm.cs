@@ -45,7 +45,7 @@ namespace jalteRex.UI.Forms
             _originValidUntilDays = Objects.Config.Instance.ValidUntilDays;
 
             tbFolder.Text = _originFolderName;
-            numValidDate.Value = (decimal)_originValidUntilDays;
+            numValidDate.Value = _originValidUntilDays;
         }
         #endregion
 
