@@ -19,7 +19,7 @@ namespace jalteRex.Objects
         private static readonly Logger ClassLogger = LogManager.GetCurrentClassLogger();
         private static readonly Logger Logger = LogManager.GetCurrentClassLogger();
 
-        public const string PROTOCOLL_HTTPS = "https://";
+        public const string PROTOCOL_HTTPS = "https://";
         public const string UPLOAD_PATH = "/cmis/atom11/";
         private const string UPDATE_XML_PATH = "/melratro/update.xml";
         private const string DOWNLOAD_PATH = "rest/share/";
@@ -41,7 +41,7 @@ namespace jalteRex.Objects
         /// </summary>
         public static Config Instance => instance ?? (instance = new Config());
 
-        public string EmptyUri => PROTOCOLL_HTTPS + "enter-your-server-address/";
+        public string EmptyUri => PROTOCOL_HTTPS + "enter-your-server-address/";
 
         public string Username
         {

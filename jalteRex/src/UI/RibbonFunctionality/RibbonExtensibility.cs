@@ -1,7 +1,5 @@
 #region
 
-#region
-
 using System;
 using System.Drawing;
 using System.Reflection;
@@ -12,8 +10,6 @@ using jalteRex.Objects;
 using jalteRex.Resources;
 using Exception = System.Exception;
 using Resources = jalteRex.Resources;
-
-#endregion
 
 #endregion
 
